@@ -5,15 +5,9 @@ using System.Threading.Tasks;
 
 namespace GoogleMobileAds.Api
 {
-    public enum AdSize
-    {
-        Banner
-    }
+    public enum AdSize { Banner }
 
-    public enum AdPosition
-    {
-        Bottom
-    }
+    public enum AdPosition { Bottom }
 
     public class AdRequest
     {
@@ -32,9 +26,7 @@ namespace GoogleMobileAds.Api
         public void LoadAd(AdRequest request) => Console.WriteLine(ad);
     }
 
-    public class Reward : EventArgs
-    {
-    }
+    public class Reward : EventArgs { }
 
     public class RewardBasedVideoAd
     {

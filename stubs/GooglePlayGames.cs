@@ -17,8 +17,5 @@ namespace GooglePlayGames
 namespace GooglePlayGames.BasicApi
 {
     // Holds a type so that `using GooglePlayGames.BasicApi;` compiles; the scripts use nothing in it.
-    public enum SignInStatus
-    {
-        Success
-    }
+    public enum SignInStatus { Success }
 }

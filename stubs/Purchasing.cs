@@ -6,22 +6,11 @@ using System.Linq;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType
-    {
-        Consumable,
-        NonConsumable
-    }
+    public enum ProductType { Consumable, NonConsumable }
 
-    public enum PurchaseProcessingResult
-    {
-        Complete
-    }
+    public enum PurchaseProcessingResult { Complete }
 
-    public enum PurchaseFailureReason
-    {
-        PaymentDeclined,
-        ProductUnavailable
-    }
+    public enum PurchaseFailureReason { PaymentDeclined, ProductUnavailable }
 
     public class ProductDefinition
     {

@@ -50,9 +50,7 @@ namespace UnityEngine
             GetComponent<T>() ?? transform.children.Select(c => c.GetComponentInChildren<T>()).FirstOrDefault(c => c != null);
     }
 
-    public class MonoBehaviour : Component
-    {
-    }
+    public class MonoBehaviour : Component { }
 
     public class Transform : Component
     {
@@ -117,10 +115,7 @@ namespace UnityEngine
         public static void Save() => File.WriteAllLines(file, prefs.Select(p => p.Key + "=" + p.Value));
     }
 
-    public enum KeyCode
-    {
-        Escape
-    }
+    public enum KeyCode { Escape }
 
     public static class Input
     {
