@@ -31,7 +31,8 @@ while (!quit && (line = Console.ReadLine()) != null)
     }
     Console.WriteLine(scene.Show());
 }
-// Unity saves PlayerPrefs when the application quits.
+// On quitting, Unity destroys the scene and saves PlayerPrefs.
+scene.Send("OnDestroy");
 PlayerPrefs.Save();
 
 public class Scene
@@ -108,7 +109,7 @@ public class Scene
         return panel;
     }
 
-    // Awake, Start or Update on every script, as the engine sends them; Update only on active ones.
+    // A message to every script, as the engine sends it; Update only to active ones.
     public void Send(string message)
     {
         foreach (MonoBehaviour script in scripts.Where(s => message != "Update" || s.gameObject.activeSelf))
@@ -174,6 +175,5 @@ public class Scene
             + $"prefs: {string.Join(" ", keys.Where(PlayerPrefs.HasKey).Select(k => k + "=" + PlayerPrefs.GetInt(k)))}\n"
             + $"music muted {GameObject.Find("AudioManager").GetComponent<AudioSource>().mute}, sound paused {AudioListener.pause}, time scale {Time.timeScale}\n"
             + $"drifter ({drifter.position.x:0.##}, {drifter.position.y:0.##}), spinner {spinner.eulerAngles.z:0.#} deg, player y {player.position.y}, follower y {follower.position.y}";
-
     }
 }

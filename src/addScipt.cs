@@ -13,13 +13,18 @@ public class addScipt : MonoBehaviour
 
     private void Start()
     {
-        // The banner is only created when the stored "NoAds" flag is exactly 111, the value the
-        // menu writes after ad removal is bought.
+        // The banner is created unless the stored "NoAds" flag is 111, the value the menu writes
+        // after ad removal is bought.
         if (PlayerPrefs.GetInt("NoAds") != 111)
         {
             bannerV = new BannerView(banner, AdSize.Banner, AdPosition.Bottom);
             AdRequest request = new AdRequest.Builder().Build();
             bannerV.LoadAd(request);
         }
+    }
+
+    private void OnDestroy()
+    {
+        bannerV?.Destroy();
     }
 }

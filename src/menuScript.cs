@@ -175,8 +175,8 @@ public class menuScript : MonoBehaviour
 
     public void OnClickGPS()
     {
-        // "LogIn" is set to 1 only inside the authentication callback. The button label changes at
-        // once, before sign-in has actually succeeded.
+        // "LogIn" is set to 1 and the button label changes only inside the authentication callback,
+        // once sign-in has succeeded.
         if (PlayerPrefs.GetInt("LogIn") == 0)
         {
             PlayGamesPlatform.Activate();
@@ -185,13 +185,13 @@ public class menuScript : MonoBehaviour
                 if (success)
                 {
                     PlayerPrefs.SetInt("LogIn", 1);
+                    GPSText.text = "LOG OUT\nGOOGLE PLAY";
                 }
                 else
                 {
                     PlayerPrefs.SetInt("LogIn", 0);
                 }
             });
-            GPSText.text = "LOG OUT\nGOOGLE PLAY";
         }
         else if (PlayerPrefs.GetInt("LogIn") == 1)
         {

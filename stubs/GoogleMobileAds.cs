@@ -24,6 +24,8 @@ namespace GoogleMobileAds.Api
         public BannerView(string adUnitId, AdSize size, AdPosition position) => ad = $"{size} ad {adUnitId} shows at the {position}";
 
         public void LoadAd(AdRequest request) => Console.WriteLine(ad);
+
+        public void Destroy() => Console.WriteLine("Banner ad removed");
     }
 
     public class Reward : EventArgs { }

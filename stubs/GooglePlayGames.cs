@@ -16,6 +16,6 @@ namespace GooglePlayGames
 
 namespace GooglePlayGames.BasicApi
 {
-    // Holds a type so that `using GooglePlayGames.BasicApi;` compiles; the scripts use nothing in it.
+    // Only for the scripts' using directive; they use nothing in it.
     public enum SignInStatus { Success }
 }

@@ -53,6 +53,7 @@ public class JobTests
     public void StoredAdRemovalIsKeptAndHidesTheBanner()
     {
         Assert.Contains("Banner ad ca-app-pub-0000000000000000/0000000000 shows at the Bottom", Printed(() => Open()));
+        Assert.Contains("Banner ad removed", Printed(() => Open().Send("OnDestroy")));
         Scene scene = null;
         Assert.DoesNotContain("Banner", Printed(() => scene = Open(("NoAds", 111))));
         Assert.Contains("no-ads button off", scene.Show());
