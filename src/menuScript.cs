@@ -1,12 +1,9 @@
 using GooglePlayGames;
-using GooglePlayGames.BasicApi;
 using GoogleMobileAds.Api;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using EventHandler = System.EventHandler;
-using Random = UnityEngine.Random;
 using System;
 
 /// <summary>

@@ -13,9 +13,3 @@ namespace GooglePlayGames
         public void SignOut() => Debug.Log("Google Play signs the player out");
     }
 }
-
-namespace GooglePlayGames.BasicApi
-{
-    // Only for the scripts' using directive; they use nothing in it.
-    public enum SignInStatus { Success }
-}
