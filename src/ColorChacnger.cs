@@ -12,6 +12,6 @@ public class ColorChacnger : MonoBehaviour
     {
         // The rotation is scaled by frame time, so speed is in degrees per second; a negative
         // value spins the other way.
-        transform.Rotate(0, 0, (float)speed * Time.deltaTime);
+        transform.Rotate(0, 0, speed * Time.deltaTime);
     }
 }

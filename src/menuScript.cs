@@ -356,11 +356,10 @@ public class menuScript : MonoBehaviour
             // The price comes from the button's own text label, so that text must be a plain
             // integer, or parsing throws.
             int cost = int.Parse(balls_b[ball].GetComponentInChildren<Text>().text);
-            int availcost = cost;
-            if (stars >= availcost)
+            if (stars >= cost)
             {
                 GOballs[ball].transform.GetChild(0).gameObject.SetActive(false);
-                PlayerPrefs.SetInt("Stars", stars - availcost);
+                PlayerPrefs.SetInt("Stars", stars - cost);
                 // Adding the bit is only correct because this branch runs just when the bit is
                 // clear. Adding to a skin that is already owned would carry into other bits.
                 skinAvailability += 1 << ball;
