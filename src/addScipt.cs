@@ -4,8 +4,8 @@ using GoogleMobileAds.Api;
 
 public class addScipt : MonoBehaviour
 {
-    private const string banner = "ca-app-pub-0000000000000000/0000000000";
-    private BannerView bannerV;
+    private const string adUnitId = "ca-app-pub-0000000000000000/0000000000";
+    private BannerView bannerView;
 
     public void StartClick()
     {
@@ -17,14 +17,14 @@ public class addScipt : MonoBehaviour
         // after ad removal is bought.
         if (PlayerPrefs.GetInt("NoAds") != 111)
         {
-            bannerV = new BannerView(banner, AdSize.Banner, AdPosition.Bottom);
+            bannerView = new BannerView(adUnitId, AdSize.Banner, AdPosition.Bottom);
             AdRequest request = new AdRequest.Builder().Build();
-            bannerV.LoadAd(request);
+            bannerView.LoadAd(request);
         }
     }
 
     private void OnDestroy()
     {
-        bannerV?.Destroy();
+        bannerView?.Destroy();
     }
 }
