@@ -54,7 +54,7 @@ public class menuScript : MonoBehaviour
 
     private int reward;
 
-    #region GooGleLogin
+    #region GoogleLogin
     private const string leaderboards = "LEADERBOARD_ID_PLACEHOLDER";
     private bool checkreward;
 
